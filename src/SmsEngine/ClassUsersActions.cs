@@ -39,7 +39,15 @@ namespace SmsEngine
             int yekichandta=1;
             yekichandta = YekiChandtaMisheh(SMS, isEnglish);
             // Balance is checked once for the whole send; later batches are not rechecked.
-            bool BurdenDarad = this.CanSendThisMessages(farsiOrenglisi,tedad,yekichandta);
+            bool BurdenDarad;
+            try
+            {
+                BurdenDarad = this.CanSendThisMessages(farsiOrenglisi,tedad,yekichandta);
+            }
+            catch
+            {
+                return "خطا در اتصال به وب سرويس  اتصال كامپيوتر به اينترنت را كنترل كنيد   آمادگي وب سرويس را كنترل كنيد::: لطفا فرستادههای خود راروی سایت چک کنید::";
+            }
             if (!BurdenDarad)
             {
                 return "کاربر گرامی شما موجودی کافی در حساب خود ندارید ";
@@ -73,11 +81,11 @@ namespace SmsEngine
                     // Counted only after the service call returns, so a failed batch is not
                     // treated as sent.
                     tedadarsaldarhalearsal += lenrecently;
+                    ClassUsersDB MUDB = new ClassUsersDB();
                     try
                     {
                         string path = @"D:\sents.accdb";
                         string connectionstring = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + path;
-                        ClassUsersDB MUDB = new ClassUsersDB();
                         MUDB.ConnectionDB = new OleDbConnection(connectionstring);
                         MUDB.ConnectionDB.Open();
                         MUDB.CommandDB = MUDB.ConnectionDB.CreateCommand();
@@ -101,6 +109,7 @@ namespace SmsEngine
                     }
                     catch
                     {
+                        MUDB.ConnectionDB?.Close();
                         // A logging failure appends a notice to the service reply but does not
                         // stop the remaining batches.
                         jawbechi[0] += "اما به دلیل نبودن فایل اکسس در ابتدای درایو D فرستاده های شما فقط در سایت ذخیره شده اند ";
@@ -139,7 +148,14 @@ namespace SmsEngine
             string[] MessageForUserFromIXNETOR = new string[3];
             for(int i=0;i<MessageForUserFromIXNETOR.Length;i++)
                 MessageForUserFromIXNETOR[i]="";
-            WebService.MessagesForUser2(UserName, Password, out  ClassMessenger.MessageForUSerFromIXNETORTitle,out MessageForUserFromIXNETOR);
+            try
+            {
+                WebService.MessagesForUser2(UserName, Password, out  ClassMessenger.MessageForUSerFromIXNETORTitle,out MessageForUserFromIXNETOR);
+            }
+            catch
+            {
+                // The notices stay empty when the call fails.
+            }
             // Joins the three notices with a separator line between each.
             ClassMessenger.MessageForUSerFromIXNETOR =  MessageForUserFromIXNETOR[0] + "*****\n" + MessageForUserFromIXNETOR[1] + "*****\n" + MessageForUserFromIXNETOR[2];
         }

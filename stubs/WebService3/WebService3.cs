@@ -22,11 +22,10 @@ namespace ProviderStandIn
             public int Sent;
         }
 
-        // What a sent message keeps under its ID: number, text, sender and status.
+        // What a sent message keeps under its ID.
         class Message
         {
-            public string Mobile, SMS, Status;
-            public long Sender;
+            public string Mobile;
         }
 
         private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
@@ -73,7 +72,7 @@ namespace ProviderStandIn
             for (int i = 0; i < count; i++)
             {
                 sendinstatus[i] = (++lastID).ToString();
-                kept[sendinstatus[i]] = new Message { Mobile = Mobiles[i], SMS = SMS, Sender = shomarehEkhtesasi, Status = status };
+                kept[sendinstatus[i]] = new Message { Mobile = Mobiles[i] };
             }
             account.Balance -= count * (english ? account.EnglishRate : account.FarsiRate);
             account.Sent += count;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -123,6 +124,23 @@ namespace SmsEngine.Tests
         {
             Estelam("demo", "wrong");
             Assert.Equal("Wrong user name or password", ClassMessenger.stringlabelbaghimandehesab);
+        }
+
+        [Fact]
+        public void Send_and_estelam_outlive_a_failed_service()
+        {
+            string url = new WebService3().Url;
+            ConfigurationManager.AppSettings["SmsEngine_IXNETOR3_WebService3"] = "http://localhost:1/";
+            try
+            {
+                Assert.StartsWith("خطا در اتصال", actions.SendMessage("demo", "demo123", 3000, Numbers(1), "سلام", "1", 1));
+                Estelam("demo", "demo123");
+                Assert.Equal("*****\n*****\n", ClassMessenger.MessageForUSerFromIXNETOR);
+            }
+            finally
+            {
+                ConfigurationManager.AppSettings["SmsEngine_IXNETOR3_WebService3"] = url;
+            }
         }
 
         [Fact]
