@@ -36,8 +36,7 @@ namespace SmsEngine
                 farsiOrenglisi = "انگلیسی";
             this.UserName = UserName;
             this.Password = Password;
-            int yekichandta=1;
-            yekichandta = YekiChandtaMisheh(SMS, isEnglish);
+            int yekichandta = YekiChandtaMisheh(SMS, isEnglish);
             // Balance is checked once for the whole send; later batches are not rechecked.
             bool BurdenDarad;
             try
@@ -62,13 +61,12 @@ namespace SmsEngine
             string[] Onemessage = new string[max];
             int tedadarsaldarhalearsal = 0;
             int counter = 0, lenrecently = 0;
-            int TotalAmountOFSending = tedad;
             string[] jawbechi = new string[max+1];
             for (k = 0; k < tedad; k += max)
             {
                 string TMmisheh = TimeErsal();
                 // Remaining count is total minus what earlier batches already sent.
-                counter = TotalAmountOFSending - tedadarsaldarhalearsal;
+                counter = tedad - tedadarsaldarhalearsal;
                 if (counter >= max)
                     lenrecently = max;
                 else
@@ -134,11 +132,9 @@ namespace SmsEngine
         {
             this.UserName = UserName;
             this.Password = Password;
-            ThreadStart YekthreadStart = new ThreadStart(threadforgetremainding);
-            Thread threadforget = new Thread(YekthreadStart);
+            Thread threadforget = new Thread(threadforgetremainding);
             threadforget.Start();
-            ThreadStart threadstart_IXNETOR_msg = new ThreadStart(payamhayeIXNETOR);
-            Thread thread_IXNETOR_msg = new Thread(threadstart_IXNETOR_msg);
+            Thread thread_IXNETOR_msg = new Thread(payamhayeIXNETOR);
             thread_IXNETOR_msg.Start();
         }
         private void payamhayeIXNETOR()
@@ -163,9 +159,7 @@ namespace SmsEngine
         {
             SmsEngine.IXNETOR3.WebService3 WebService = new SmsEngine.IXNETOR3.WebService3();
             WebService.Timeout = 120000;
-            string[] estelamVase = new string[10];
-            for (int i = 0; i < estelamVase.Length; i++)
-                estelamVase[i] = "";
+            string[] estelamVase;
             try
             {
                 estelamVase = WebService.EstelameUserName(UserName, Password);
@@ -220,12 +214,9 @@ namespace SmsEngine
         {
             if(SMS==null)
                 return true;
-            string lsEnteredText= SMS;
-            char _ch;
-            for (int i = 0; i < lsEnteredText.Length; i++)
+            for (int i = 0; i < SMS.Length; i++)
             {
-                _ch = lsEnteredText[i];
-                if (Char.GetUnicodeCategory(_ch) == UnicodeCategory.OtherLetter)
+                if (Char.GetUnicodeCategory(SMS[i]) == UnicodeCategory.OtherLetter)
                 {
                     return false;
                 }
@@ -256,9 +247,7 @@ namespace SmsEngine
         public bool CanSendThisMessages(string farsiOrenglisi, int tedad,int yekichandta)
         {
             SmsEngine.IXNETOR3.WebService3 WebService = new SmsEngine.IXNETOR3.WebService3();
-            string[] gr;
-            gr= new string[10];
-            gr = WebService.EstelameUserName(UserName, Password);
+            string[] gr = WebService.EstelameUserName(UserName, Password);
             int bedehkar = Convert.ToInt32(gr[0]);
             int ghimatfarsi = Convert.ToInt32(gr[2]);
             int ghimateng = Convert.ToInt32(gr[3]);
