@@ -38,16 +38,16 @@ namespace SmsEngine
             this.Password = Password;
             int yekichandta = YekiChandtaMisheh(SMS, isEnglish);
             // Balance is checked once for the whole send; later batches are not rechecked.
-            bool BurdenDarad;
+            bool MojoodiKafiDarad;
             try
             {
-                BurdenDarad = this.CanSendThisMessages(farsiOrenglisi,tedad,yekichandta);
+                MojoodiKafiDarad = this.CanSendThisMessages(farsiOrenglisi,tedad,yekichandta);
             }
             catch
             {
                 return "خطا در اتصال به وب سرويس  اتصال كامپيوتر به اينترنت را كنترل كنيد   آمادگي وب سرويس را كنترل كنيد::: لطفا فرستادههای خود راروی سایت چک کنید::";
             }
-            if (!BurdenDarad)
+            if (!MojoodiKafiDarad)
             {
                 return "کاربر گرامی شما موجودی کافی در حساب خود ندارید ";
             }
@@ -248,7 +248,7 @@ namespace SmsEngine
         {
             SmsEngine.IXNETOR3.WebService3 WebService = new SmsEngine.IXNETOR3.WebService3();
             string[] gr = WebService.EstelameUserName(UserName, Password);
-            int bedehkar = Convert.ToInt32(gr[0]);
+            int baghimandeh = Convert.ToInt32(gr[0]);
             int ghimatfarsi = Convert.ToInt32(gr[2]);
             int ghimateng = Convert.ToInt32(gr[3]);
             int ghimat = ghimatfarsi;
@@ -259,7 +259,7 @@ namespace SmsEngine
             int rial = tedad * yekichandta*ghimat;
 
             // Sending is allowed when the balance covers the cost exactly.
-            if (bedehkar >= rial)
+            if (baghimandeh >= rial)
                 return true;
             else
                 return false;
